@@ -1,0 +1,33 @@
+using Talrilia.CALLAREL_Operations.CustomCollections;
+
+namespace Talrilia.DradaRex.Scripting
+{
+    public class SqlConditionCollection : ItemCollection
+    {
+        public SqlConditionCollection() : base( typeof( SqlCondition ) )
+        {
+        }
+
+        public string GetFormattedQueryString()
+        {
+            if ( Count == 0 )
+            {
+                return "";
+            }
+
+            string queryString = " WHERE ";
+            SqlCondition formattedString;
+
+            for ( int i=0; i<Count; i++ )
+            {
+                formattedString = (SqlCondition) GetItem( i );
+
+                queryString += string.Format( "({0})", formattedString.BuildSqlString( ( i<Count-1 ) ) );
+            }
+
+            return queryString;
+        }
+
+
+    }
+}

@@ -1,0 +1,8 @@
+namespace Talrilia.DradaRex.Scripting
+{
+    public enum SqlLogicalOperator
+    {
+        And = 0,
+        Or = 1
+    }
+}
