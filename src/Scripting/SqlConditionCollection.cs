@@ -22,7 +22,7 @@ namespace Talrilia.DradaRex.Scripting
             {
                 formattedString = (SqlCondition) GetItem( i );
 
-                queryString += string.Format( "({0})", formattedString.BuildSqlString( ( i<Count-1 ) ) );
+                queryString += formattedString.BuildSqlString( ( i<Count-1 ) );
             }
 
             return queryString;

@@ -200,6 +200,17 @@ namespace Talrilia.DradaRex.Providers.Microsoft.Access
 			return rowsAffected;
 		}
 
+		// This method executes several SQL commands that do not return any result data, in order.
+		public override void ExecuteCommands(string[] commandTextArray)
+		{
+			if (commandTextArray == null || commandTextArray.Length == 0)
+				throw new SolnovanInvalidParameterException("commandTextArray",null,System.Environment.StackTrace);
+			if (!(this.IsConnected))
+				throw new SolnovanException("No database connection",System.Environment.StackTrace);
+			foreach (string commandText in commandTextArray)
+				this.ExecuteCommand(commandText);
+		}
+
 		// This method executes SQL queries that return results. 
 		// The results are returned in the form of a DataTable object.
 		public override DataTable ExecuteQuery(string queryText)
@@ -443,7 +454,7 @@ namespace Talrilia.DradaRex.Providers.Microsoft.Access
 		public override void InsertRecord(string tableName, DataRow dataRow)
 		{
 			if (String.IsNullOrEmpty(tableName))
-				throw new SolnovanInvalidParameterException("dataTable",null,System.Environment.StackTrace);
+				throw new SolnovanInvalidParameterException("tableName",tableName,System.Environment.StackTrace);
 			if (dataRow == null)
 				throw new SolnovanInvalidParameterException("dataRow",null,System.Environment.StackTrace);
 			if (!(this.IsConnected))
