@@ -3,6 +3,7 @@
 using System.Collections.Generic;
 using System.Data.Common;
 using System.Text.RegularExpressions;
+using Microsoft.Data.Sqlite;
 
 namespace System.Data.OleDb
 {
@@ -25,7 +26,7 @@ namespace System.Data.OleDb
         public void FillSchema(DataSet dataSet, SchemaType schemaType)
         {
             using (DbDataReader reader = SelectCommand.ExecuteReader())
-                dataSet.Tables.Add(SchemaOf(reader));
+                dataSet.Tables.Add(SchemaOf(reader, SelectCommand.Connection.Sqlite));
         }
 
         // Each value is converted to its column's type by the DataTable.
@@ -34,7 +35,7 @@ namespace System.Data.OleDb
             using (DbDataReader reader = SelectCommand.ExecuteReader())
             {
                 if (dataSet.Tables.Count == 0)
-                    dataSet.Tables.Add(SchemaOf(reader));
+                    dataSet.Tables.Add(SchemaOf(reader, SelectCommand.Connection.Sqlite));
                 object[] values = new object[reader.FieldCount];
                 while (reader.Read())
                 {
@@ -44,18 +45,33 @@ namespace System.Data.OleDb
             }
         }
 
-        private static DataTable SchemaOf(DbDataReader reader)
+        // A column read from a table is typed by the type it was declared with there, such as
+        // "TEXT (40)", which gives its MaxLength; any other by the value SQLite gives.
+        private static DataTable SchemaOf(DbDataReader reader, SqliteConnection connection)
         {
             DataTable table = new DataTable("Table");
+            DataTable source = reader.GetSchemaTable();
             for (int i = 0; i < reader.FieldCount; i++)
             {
-                Match typeName = TypeName.Match(reader.GetDataTypeName(i));
+                Match typeName = TypeName.Match(DeclaredType(connection, source.Rows[i]) ?? reader.GetDataTypeName(i));
                 DataColumn column = table.Columns.Add(reader.GetName(i),
                     JetTypes.TryGetValue(typeName.Groups[1].Value, out Type type) ? type : reader.GetFieldType(i));
                 if (typeName.Groups[2].Success)
                     column.MaxLength = int.Parse(typeName.Groups[2].Value);
             }
             return table;
+        }
+
+        private static string DeclaredType(SqliteConnection connection, DataRow source)
+        {
+            using (SqliteCommand command = connection.CreateCommand())
+            {
+                command.CommandText = "SELECT type FROM pragma_table_info(@table, @schema) WHERE name = @column";
+                command.Parameters.AddWithValue("@table", source["BaseTableName"]);
+                command.Parameters.AddWithValue("@schema", source["BaseCatalogName"]);
+                command.Parameters.AddWithValue("@column", source["BaseColumnName"]);
+                return command.ExecuteScalar() as string;
+            }
         }
     }
 }
