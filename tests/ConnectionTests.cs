@@ -1,6 +1,5 @@
 using System.Data;
 using System.Data.Common;
-using System.IO;
 using Talrilia.CALLAREL_Operations.Exceptions;
 using Talrilia.DradaRex.Providers.Microsoft.Access;
 using Xunit;
@@ -27,7 +26,7 @@ namespace Talrilia.DradaRex.Tests
         {
             AccessDB db = new AccessDB();
             Assert.Equal("Database file path not specified", Assert.Throws<SolnovanException>(() => db.OpenConnection()).Message);
-            db.DatabasePath = Path.Combine(Path.GetTempPath(), "missing.mdb");
+            db.DatabasePath = NewFile() + ".missing";
             Assert.Equal("Database file does not exist", Assert.Throws<SolnovanException>(() => db.OpenConnection()).Message);
 
             db = Open();
@@ -95,13 +94,14 @@ namespace Talrilia.DradaRex.Tests
             string path = NewFile();
             AccessDB db = Open(path);
             db.ExecuteCommand("CREATE TABLE [Orders] ([Id] INTEGER)");
+            db.ExecuteCommand("CREATE TABLE [MSysLog] ([Id] INTEGER)");
             db.ExecuteCommand("CREATE VIEW [Recent] AS SELECT * FROM [Orders]");
-            Assert.Equal(new[] { "Orders", "Recent" }, db.GetTableNameList());
+            Assert.Equal(new[] { "Orders", null, "Recent" }, db.GetTableNameList());
             Assert.True(db.HasTable("ORDERS"));
-            Assert.False(db.HasTable("Customers"));
+            Assert.False(db.HasTable("MSysLog"));
             db.CloseConnection();
 
-            Assert.Equal(new[] { "Orders", "Recent" }, AccessDB.GetTableNameList(path));
+            Assert.Equal(new[] { "Orders", null, "Recent" }, AccessDB.GetTableNameList(path));
             Assert.True(AccessDB.HasTable(path, "orders"));
             Assert.False(AccessDB.HasTable(path, "Customers"));
             Assert.Equal("Error loading table name list for database",
