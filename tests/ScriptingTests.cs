@@ -1,5 +1,6 @@
 using System;
 using System.Data;
+using System.Globalization;
 using Talrilia.CALLAREL_Operations.Exceptions;
 using Talrilia.DradaRex.Providers.Microsoft.Access;
 using Talrilia.DradaRex.Scripting;
@@ -20,14 +21,14 @@ namespace Talrilia.DradaRex.Tests
         }
 
         [Theory]
-        [InlineData(SqlCompareOperator.Equals, "Age=30")]
-        [InlineData(SqlCompareOperator.NotEqual, "Age<>30")]
-        [InlineData(SqlCompareOperator.GreaterThan, "Age>30")]
-        [InlineData(SqlCompareOperator.GreaterThanOrEquals, "Age>=30")]
-        [InlineData(SqlCompareOperator.LessThan, "Age<30")]
-        [InlineData(SqlCompareOperator.LessThanOrEquals, "Age<=30")]
-        [InlineData(SqlCompareOperator.IsNull, "Age IS NULL")]
-        [InlineData(SqlCompareOperator.IsNotNull, "Age IS NOT NULL")]
+        [InlineData(SqlCompareOperator.Equals, "[Age]=30")]
+        [InlineData(SqlCompareOperator.NotEqual, "[Age]<>30")]
+        [InlineData(SqlCompareOperator.GreaterThan, "[Age]>30")]
+        [InlineData(SqlCompareOperator.GreaterThanOrEquals, "[Age]>=30")]
+        [InlineData(SqlCompareOperator.LessThan, "[Age]<30")]
+        [InlineData(SqlCompareOperator.LessThanOrEquals, "[Age]<=30")]
+        [InlineData(SqlCompareOperator.IsNull, "[Age] IS NULL")]
+        [InlineData(SqlCompareOperator.IsNotNull, "[Age] IS NOT NULL")]
         public void ComparisonQueryString(SqlCompareOperator comparison, string expected)
         {
             Assert.Equal(expected, ScriptSupport.GetComparisonQueryString("Age", "30", comparison));
@@ -38,6 +39,7 @@ namespace Talrilia.DradaRex.Tests
         {
             Assert.Throws<SolnovanInvalidParameterException>(() => ScriptSupport.GetComparisonQueryString("", "30", SqlCompareOperator.Equals));
             Assert.Throws<SolnovanInvalidParameterException>(() => ScriptSupport.GetComparisonQueryString("Age", "", SqlCompareOperator.Equals));
+            Assert.Equal("[First Name] IS NULL", ScriptSupport.GetComparisonQueryString("First Name", "", SqlCompareOperator.IsNull));
         }
 
         [Fact]
@@ -77,17 +79,29 @@ namespace Talrilia.DradaRex.Tests
         public void ConditionSql()
         {
             SqlCondition condition = new SqlCondition { FieldName = "Name", DataValue = "O'Hara", LinkOperator = SqlLogicalOperator.Or };
-            Assert.Equal(" (Name='O''Hara') OR", condition.BuildSqlString(true));
-            Assert.Equal(" (Name='O''Hara') ", condition.BuildSqlString(false));
+            Assert.Equal(" ([Name]='O''Hara') OR", condition.BuildSqlString(true));
+            Assert.Equal(" ([Name]='O''Hara') ", condition.BuildSqlString(false));
 
             condition.FieldDataTypeAsString = "Int32";
             condition.DataValue = 30;
             condition.Operator = SqlCompareOperator.GreaterThan;
-            Assert.Equal(" (Name>30) ", condition.BuildSqlString(false));
+            Assert.Equal(" ([Name]>30) ", condition.BuildSqlString(false));
+            condition.DataValueAsString = "thirty";
+            Assert.Throws<FormatException>(() => condition.BuildSqlString(false));
+
+            CultureInfo culture = CultureInfo.CurrentCulture;
+            CultureInfo.CurrentCulture = new CultureInfo("de-DE");
+            condition.FieldDataType = typeof(double);
+            condition.DataValue = 2.5;
+            try { Assert.Equal(" ([Name]>2.5) ", condition.BuildSqlString(false)); }
+            finally { CultureInfo.CurrentCulture = culture; }
 
             condition.FieldDataTypeAsString = "System.DateTime";
             condition.DataValueAsString = "2026-12-13";
-            Assert.Equal(" (Name>#2026-12-13#) ", condition.BuildSqlString(false));
+            Assert.Equal(" ([Name]>#12/13/2026 00:00:00#) ", condition.BuildSqlString(false));
+            condition.DataValue = null;
+            condition.Operator = SqlCompareOperator.IsNotNull;
+            Assert.Equal(" ([Name] IS NOT NULL) ", condition.BuildSqlString(false));
 
             condition.FieldDataTypeAsString = "NoSuchType";
             Assert.Equal(typeof(string), condition.FieldDataType);
@@ -103,7 +117,7 @@ namespace Talrilia.DradaRex.Tests
             conditions.Add(new SqlCondition { FieldName = "Name", DataValue = "Ann", LinkOperator = SqlLogicalOperator.And });
             conditions.Add(new SqlCondition { FieldName = "Age", FieldDataType = typeof(int), DataValue = 30, Operator = SqlCompareOperator.GreaterThan });
             Assert.Throws<SolnovanException>(() => conditions.Add("Age > 30"));
-            Assert.Equal(" WHERE  (Name='Ann') AND (Age>30) ", conditions.GetFormattedQueryString());
+            Assert.Equal(" WHERE  ([Name]='Ann') AND ([Age]>30) ", conditions.GetFormattedQueryString());
 
             AccessDB db = Open();
             db.ExecuteCommands(new[] { "CREATE TABLE [People] ([Name] TEXT (20), [Age] INTEGER)",

@@ -1,5 +1,6 @@
 using System;
 using System.Data;
+using System.Globalization;
 using Talrilia.CALLAREL_Operations.Exceptions;
 using Talrilia.DradaRex.Providers.Microsoft.Access;
 using Xunit;
@@ -108,6 +109,12 @@ namespace Talrilia.DradaRex.Tests
             db.CreateTable("Records", record.Clone(), true);
 
             db.InsertRecord("Records", record.Rows[0]);
+            AssertSameRows(record, db.GetTableData("Records"));
+            CultureInfo culture = CultureInfo.CurrentCulture;
+            CultureInfo.CurrentCulture = new CultureInfo("de-DE");
+            try { db.InsertRecord("Records", record.Rows[0]); }
+            finally { CultureInfo.CurrentCulture = culture; }
+            record.ImportRow(record.Rows[0]);
             AssertSameRows(record, db.GetTableData("Records"));
 
             SolnovanInvalidParameterException error = Assert.Throws<SolnovanInvalidParameterException>(() => db.InsertRecord("", record.Rows[0]));

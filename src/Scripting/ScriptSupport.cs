@@ -65,12 +65,14 @@ namespace Talrilia.DradaRex.Scripting
                 throw new SolnovanInvalidParameterException( "fieldName", fieldName, Environment.StackTrace );
             }
 
-            if ( string.IsNullOrEmpty( formattedDataValue ) )
+            if ( string.IsNullOrEmpty( formattedDataValue ) && comparisonOperator != SqlCompareOperator.IsNull &&
+                comparisonOperator != SqlCompareOperator.IsNotNull )
             {
                 throw new SolnovanInvalidParameterException( "formattedDataValue", formattedDataValue,
                     Environment.StackTrace );
             }
 
+            fieldName = string.Format( "[{0}]", EscapeIdentifier( fieldName ) );
 
             switch ( comparisonOperator )
             {

@@ -3,6 +3,7 @@ namespace Talrilia.DradaRex.Scripting
     using CALLAREL_Operations.Exceptions;
     using System;
     using System.ComponentModel;
+    using System.Globalization;
 
     public class SqlCondition
     {
@@ -25,7 +26,7 @@ namespace Talrilia.DradaRex.Scripting
             string text = string.Empty;
             if (this._dataValue != null)
             {
-                text = $"{ScriptSupport.GetDataTypeQuoteChar(this._fieldDataType)}{Convert.ToString(this._dataValue).Replace("'", "''")}{ScriptSupport.GetDataTypeQuoteChar(this._fieldDataType)}";
+                text = $"{ScriptSupport.GetDataTypeQuoteChar(this._fieldDataType)}{Convert.ToString(Convert.ChangeType(this._dataValue, this._fieldDataType, CultureInfo.InvariantCulture), CultureInfo.InvariantCulture).Replace("'", "''")}{ScriptSupport.GetDataTypeQuoteChar(this._fieldDataType)}";
             }
             string comparisonQueryString = ScriptSupport.GetComparisonQueryString(this._fieldName, text, this._operator);
             return $" ({comparisonQueryString}) {(includeLinkOperator ? ScriptSupport.GetLogicalOperator(this._linkOperator) : "")}";

@@ -3,6 +3,7 @@ using System.Data;
 using System.Data.Common;
 using System.Data.OleDb;
 using System.Diagnostics;
+using System.Globalization;
 using System.IO;
 using System.Runtime.InteropServices;
 using System.Text;
@@ -432,7 +433,7 @@ namespace Talrilia.DradaRex.Providers.Microsoft.Access
 			{
 				// The new column is added as NULL so that existing rows stay valid before the
 				// UPDATE fills it.
-				this.ExecuteCommand(String.Format("ALTER TABLE [{0}] ADD COLUMN {1} {2} NULL",tableName,destinationFieldName,
+				this.ExecuteCommand(String.Format("ALTER TABLE [{0}] ADD COLUMN [{1}] {2} NULL",tableName,destinationFieldName,
 					GetDBDataTypeString(dataTable.Columns[0].DataType,dataTable.Columns[0].MaxLength)));
 			}						
 			catch {throw new SolnovanException("Error creating destination field",System.Environment.StackTrace);}
@@ -504,18 +505,16 @@ namespace Talrilia.DradaRex.Providers.Microsoft.Access
 						textParams[column.Ordinal] = val;
 						break;
 					case "DateTime":
-						// DateTime is formatted with the current culture and inlined in single
-						// quotes, with embedded quotes doubled. The text therefore depends on the
-						// thread's culture settings.
-						valueString = Convert.ToString(val);
+						// DateTime is formatted with the invariant culture (month first, as Jet
+						// reads it) and inlined in single quotes, with embedded quotes doubled.
+						valueString = Convert.ToString(val,CultureInfo.InvariantCulture);
 						valueString = valueString.Replace("'","''");
 						useQuotes = true;
 						break;
 					default:
-						// Other types are inlined through their default string form. For example,
-						// a Double 2.5 becomes "2.5", or "2,5" under cultures that use a decimal
-						// comma.
-						valueString = Convert.ToString(val);
+						// Other types are inlined through their invariant string form. For example,
+						// a Double 2.5 becomes "2.5", also under cultures that use a decimal comma.
+						valueString = Convert.ToString(val,CultureInfo.InvariantCulture);
 						break;
 				}
 				insertText += ((useQuotes)?"'":"");
