@@ -23,12 +23,12 @@ namespace Talrilia.DradaRex.Scripting
             {
                 throw new SolnovanException("Invalid field name", Environment.StackTrace);
             }
-            string text = string.Empty;
+            string formattedDataValue = string.Empty;
             if (this._dataValue != null)
             {
-                text = $"{ScriptSupport.GetDataTypeQuoteChar(this._fieldDataType)}{Convert.ToString(Convert.ChangeType(this._dataValue, this._fieldDataType, CultureInfo.InvariantCulture), CultureInfo.InvariantCulture).Replace("'", "''")}{ScriptSupport.GetDataTypeQuoteChar(this._fieldDataType)}";
+                formattedDataValue = $"{ScriptSupport.GetDataTypeQuoteChar(this._fieldDataType)}{Convert.ToString(Convert.ChangeType(this._dataValue, this._fieldDataType, CultureInfo.InvariantCulture), CultureInfo.InvariantCulture).Replace("'", "''")}{ScriptSupport.GetDataTypeQuoteChar(this._fieldDataType)}";
             }
-            string comparisonQueryString = ScriptSupport.GetComparisonQueryString(this._fieldName, text, this._operator);
+            string comparisonQueryString = ScriptSupport.GetComparisonQueryString(this._fieldName, formattedDataValue, this._operator);
             return $" ({comparisonQueryString}) {(includeLinkOperator ? ScriptSupport.GetLogicalOperator(this._linkOperator) : "")}";
         }
 

@@ -16,13 +16,13 @@ namespace Talrilia.DradaRex.Scripting
             }
 
             string queryString = " WHERE ";
-            SqlCondition formattedString;
+            SqlCondition condition;
 
             for ( int i=0; i<Count; i++ )
             {
-                formattedString = (SqlCondition) GetItem( i );
+                condition = (SqlCondition) GetItem( i );
 
-                queryString += formattedString.BuildSqlString( ( i<Count-1 ) );
+                queryString += condition.BuildSqlString( ( i<Count-1 ) );
             }
 
             return queryString;
