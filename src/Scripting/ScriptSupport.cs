@@ -95,10 +95,10 @@ namespace Talrilia.DradaRex.Scripting
                     return string.Format( "{0}<={1}", fieldName, formattedDataValue );
 
                 case SqlCompareOperator.IsNull:
-                    return string.Format( "{0} IS NULL", fieldName, formattedDataValue );
+                    return string.Format( "{0} IS NULL", fieldName );
 
                 case SqlCompareOperator.IsNotNull:
-                    return string.Format( "{0} IS NOT NULL", fieldName, formattedDataValue );
+                    return string.Format( "{0} IS NOT NULL", fieldName );
 
                 default:
                     throw new SolnovanException( "Unknown comparison operator", Environment.StackTrace );             
@@ -168,56 +168,41 @@ namespace Talrilia.DradaRex.Scripting
         public static string GetDuplicateFieldValueQuery( string checkField, string referenceField,
             string tableName )
         {
-            string sqlString;
-
-            sqlString = string.Format( "SELECT RECORD1.[{0}], RECORD1.[{2}], RECORD2.[{2}] " +
+            return string.Format( "SELECT RECORD1.[{0}], RECORD1.[{2}], RECORD2.[{2}] " +
                 "FROM [{1}] RECORD1 INNER JOIN [{1}] RECORD2 ON (RECORD1.[{0}]=RECORD2.[{0}]) " +
                 "WHERE RECORD1.[{2}]<>RECORD2.[{2}]", EscapeIdentifier( checkField ),
                 EscapeIdentifier( tableName ), EscapeIdentifier( referenceField ) );
-
-            return sqlString;
         }
 
         public static string GetCopyTableCommand( string sourceTableName, string destinationTableName )
         {
-            string sqlCommand;
-
-            sqlCommand = string.Format( "SELECT * INTO [{0}] FROM [{1}]", EscapeIdentifier( destinationTableName ),
+            return string.Format( "SELECT * INTO [{0}] FROM [{1}]", EscapeIdentifier( destinationTableName ),
                 EscapeIdentifier( sourceTableName ) );
-
-            return sqlCommand;
         }
 
         public static string GetFieldAllowNullCommand( string tableName, string fieldName, string dataType )
         {
-            string parameterName;
-
             if ( string.IsNullOrEmpty( tableName ) )
             {
-                parameterName = "tableName";
-                throw new SolnovanInvalidParameterException( parameterName, tableName,
+                throw new SolnovanInvalidParameterException( "tableName", tableName,
                     Environment.StackTrace );
             }
 
             if ( string.IsNullOrEmpty( fieldName ) )
             {
-                parameterName = "fieldName";
-                throw new SolnovanInvalidParameterException( parameterName, fieldName,
+                throw new SolnovanInvalidParameterException( "fieldName", fieldName,
                     Environment.StackTrace );
             }
 
             if ( string.IsNullOrEmpty( dataType ) )
             {
-                parameterName = "dataType";
-                throw new SolnovanInvalidParameterException( parameterName, dataType,
+                throw new SolnovanInvalidParameterException( "dataType", dataType,
                     Environment.StackTrace );
             }
 
 
-            string sqlCommand = string.Format( "ALTER TABLE [{0}] ALTER COLUMN [{1}] {2} NULL",
+            return string.Format( "ALTER TABLE [{0}] ALTER COLUMN [{1}] {2} NULL",
                 EscapeIdentifier( tableName ), EscapeIdentifier( fieldName ), dataType );
-
-            return sqlCommand;
         }
 
         /// <summary>

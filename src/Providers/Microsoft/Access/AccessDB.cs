@@ -61,7 +61,7 @@ namespace Talrilia.DradaRex.Providers.Microsoft.Access
 				if (!AccessDB.SQLConfigDataSource(IntPtr.Zero,1,"Microsoft Access Driver (*.MDB)",attributes))
 					throw new SolnovanException("Error compacting database",databasePath,System.Environment.StackTrace);
 			}
-			catch (Exception exc) {throw new Talrilia.CALLAREL_Operations.Exceptions.SolnovanException(exc.Message,System.Environment.StackTrace);}//Handle exception.
+			catch (Exception exc) {throw new SolnovanException(exc.Message,System.Environment.StackTrace);}//Handle exception.
 			
 			//Repair database.
 			attributes = String.Format("REPAIR_DB={0}\0\0",databasePath);
@@ -70,7 +70,7 @@ namespace Talrilia.DradaRex.Providers.Microsoft.Access
 				if (!AccessDB.SQLConfigDataSource(IntPtr.Zero,1,"Microsoft Access Driver (*.MDB)",attributes))
 					throw new SolnovanException("Error repairing database",databasePath,System.Environment.StackTrace);
 			}
-			catch (Exception exc) {throw new Talrilia.CALLAREL_Operations.Exceptions.SolnovanException(exc.Message,System.Environment.StackTrace);}//Handle exception.
+			catch (Exception exc) {throw new SolnovanException(exc.Message,System.Environment.StackTrace);}//Handle exception.
 		}
 
 		public static string[] GetTableNameList(string databasePath)
